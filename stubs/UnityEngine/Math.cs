@@ -182,7 +182,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        internal const float Deg2Rad = MathF.PI / 180;
+        public const float Deg2Rad = MathF.PI / 180;
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;

@@ -12,6 +12,12 @@ namespace UnityEngine
 
         public static implicit operator bool(Object obj) => obj is not null;
         public override string ToString() => name;
+
+        /// <summary>
+        /// Components of the type on active objects.
+        /// </summary>
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            EngineLoop.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToArray();
     }
 
     public sealed class GameObject : Object
@@ -44,6 +50,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
+        /// <summary>
+        /// The first active object of that name, or null.
+        /// </summary>
+        public static GameObject Find(string name) =>
+            EngineLoop.objects.FirstOrDefault(o => o.activeInHierarchy && o.name == name);
+
         public void SetActive(bool value)
         {
             activeSelf = value;
@@ -56,6 +68,8 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
     public class Behaviour : Component
@@ -67,8 +81,6 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
-
-        public T GetComponent<T>() => gameObject.GetComponent<T>();
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
 
