@@ -116,7 +116,7 @@ public static class Program
         Console.WriteLine($"  state {Global.State}, won {GameManager.WonMatchCount}, filly {player.GetFilly().name} " +
                           $"at {player.transform.position} facing {player.transform.eulerAngles.y:0}°, speed {player.Velocity:0.0}");
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled).GroupBy(t => t.transform).Select(g => g.First()))
-            Console.WriteLine($"  text {Name(text.transform)}: \"{text.text.Replace("\n", " ")}\"{(text.color.g < 1 ? " in red" : "")}");
+            Console.WriteLine($"  text {text.name}: \"{text.text.Replace("\n", " ")}\"{(text.color.g < 1 ? " in red" : "")}");
         foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(s => s.enabled && !s.name.StartsWith("Bulb")))
         {
             var animator = sprite.GetComponent<Animator>() ?? sprite.transform.parent?.GetComponent<Animator>();
@@ -139,7 +139,4 @@ public static class Program
         var sounds = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying).Select(s => $"{s.clip} ({s.name})");
         Console.WriteLine($"  playing {string.Join(", ", sounds)}");
     }
-
-    private static string Name(Transform transform) =>
-        transform.parent ? $"{transform.parent.name} {transform.name}" : transform.name;
 }
