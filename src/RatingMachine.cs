@@ -95,10 +95,10 @@ public class RatingMachine : MonoBehaviour
 
         givenMatchCount = 0f;
         tempMatchCount = GameManager.WonMatchCount;
-        // The bar fills to one step past the won count: 42 wins gives 43/100 = 0.43, while exactly
-        // 100 wins gives full height.
+        // The bar fills to the won count: 42 wins gives 42/100 = 0.42, while exactly 100 wins gives
+        // full height.
         Vector3 targetScale = Mathf.Approximately(tempMatchCount, goalMatch) ? Vector3.one :
-            new(1, Convert.ToSingle(GameManager.WonMatchCount + 1) / goalMatch, 1);
+            new(1, Convert.ToSingle(GameManager.WonMatchCount) / goalMatch, 1);
 
         showRatingEvent.Invoke();
         // SHOW_SPEED 0.2 means the count-up takes about 5 s whatever its length.
