@@ -114,7 +114,8 @@ public static class Program
     {
         var player = Global.GetPlayer();
         Console.WriteLine($"  state {Global.State}, won {GameManager.WonMatchCount}, filly {player.GetFilly().name} " +
-                          $"at {player.transform.position} facing {player.transform.eulerAngles.y:0}°, speed {player.Velocity:0.0}");
+                          $"at {player.transform.position} facing {player.transform.eulerAngles.y:0}°, speed {player.Velocity:0.0}, " +
+                          $"camera under {GameObject.Find("Camera Rig").transform.parent?.name ?? "-"}");
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled).GroupBy(t => t.transform).Select(g => g.First()))
             Console.WriteLine($"  text {text.name}: \"{text.text.Replace("\n", " ")}\"{(text.color.g < 1 ? " in red" : "")}");
         foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(s => s.enabled && !s.name.StartsWith("Bulb")))
