@@ -41,6 +41,7 @@ namespace UnityEngine
         public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
+            if (t == 1) return b;
             float lengthA = a.magnitude, lengthB = b.magnitude;
             if (lengthA < 1e-6f || lengthB < 1e-6f) return Lerp(a, b, t);
             Vector3 dirA = a / lengthA, dirB = b / lengthB;
@@ -142,6 +143,7 @@ namespace UnityEngine
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);
+            if (t == 1) return b;
             var cos = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
             // The shorter way round.
             if (cos < 0)
