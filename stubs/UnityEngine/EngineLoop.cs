@@ -15,14 +15,13 @@ namespace UnityEngine
     /// </summary>
     public static class EngineLoop
     {
-        public const float FrameTime = 1f / 60;
+        private const float FrameTime = 1f / 60;
 
         internal static readonly List<GameObject> objects = new();
         private static readonly List<Coroutine> coroutines = new();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new();
         private static long frame;
 
-        public static IEnumerable<GameObject> Objects => objects;
         internal static double time => frame / 60.0;
 
         /// <summary>
