@@ -55,19 +55,16 @@ namespace UnityEngine
             foreach (var behaviour in Behaviours()) Send(behaviour, "Update");
             Resume(false);
             frame++;
-            foreach (var component in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList())
-            {
-                if (component is Animator { enabled: true } animator) animator.Advance(FrameTime);
-                if (component is AudioSource audioSource) audioSource.Advance(FrameTime);
-            }
+            foreach (var animator in Object.FindObjectsOfType<Animator>().Where(a => a.enabled)) animator.Advance(FrameTime);
+            foreach (var audioSource in Object.FindObjectsOfType<AudioSource>()) audioSource.Advance(FrameTime);
             Input.EndFrame();
         }
 
         /// <summary>
         /// Enabled behaviours of active objects, as the frame starts each phase.
         /// </summary>
-        private static List<MonoBehaviour> Behaviours() => objects.Where(o => o.activeInHierarchy)
-            .SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+        private static List<MonoBehaviour> Behaviours() =>
+            Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled).ToList();
 
         internal static void Awake(MonoBehaviour behaviour)
         {
@@ -81,9 +78,7 @@ namespace UnityEngine
         internal static void OnActiveChanged()
         {
             foreach (var coroutine in coroutines.Where(c => !c.owner.gameObject.activeInHierarchy)) coroutine.done = true;
-            foreach (var behaviour in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components)
-                         .OfType<MonoBehaviour>().Where(b => !b.awoken).ToList())
-                Awake(behaviour);
+            foreach (var behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => !b.awoken)) Awake(behaviour);
         }
 
         /// <summary>

@@ -97,8 +97,8 @@ namespace UnityEngine
     {
         internal static readonly List<(SphereCollider a, SphereCollider b)> contacts = new();
 
-        private static IEnumerable<SphereCollider> Colliders() => EngineLoop.objects.Where(o => o.activeInHierarchy)
-            .SelectMany(o => o.components).OfType<SphereCollider>().Where(c => c.enabled);
+        private static IEnumerable<SphereCollider> Colliders() =>
+            Object.FindObjectsOfType<SphereCollider>().Where(c => c.enabled);
 
         /// <summary>
         /// The nearest sphere on the mask that the ray enters within maxDistance.
@@ -129,9 +129,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Step(float deltaTime)
         {
-            foreach (var body in EngineLoop.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components)
-                         .OfType<Rigidbody>().ToList())
-                body.Step(deltaTime);
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>()) body.Step(deltaTime);
 
             var colliders = Colliders().OrderBy(c => c.id).ToList();
             var overlaps = new List<(SphereCollider a, SphereCollider b)>();
