@@ -9,7 +9,7 @@ public class TransparentSprite : MonoBehaviour
 
     public void SetAlpha(float value)
     {
-        if (value > 1 && spriteRenderer.material == opaqueMaterial)
+        if (value > 1 && spriteRenderer.sharedMaterial == opaqueMaterial)
             return;
 
         // Any value below 1 switches to the transparent material; 1 or more uses the opaque one.

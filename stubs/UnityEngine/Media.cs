@@ -17,6 +17,7 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public Material material { get => shared[0]; set => shared[0] = value; }
+        public Material sharedMaterial { get => shared[0]; set => shared[0] = value; }
 
         /// <summary>
         /// A copy: changes reach the renderer only when the array is set back.
