@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -81,7 +82,7 @@ public class MatchTests
     public void MatchesGrowHarderWithTheWonCount()
     {
         Start();
-        int Shown<T>() where T : Hideable => System.Linq.Enumerable.Count(Object.FindObjectsOfType<T>(), h => !h.IsHide);
+        int Shown<T>() where T : Hideable => Object.FindObjectsOfType<T>().Count(h => !h.IsHide);
         WinMatches(2);
         Assert.Equal(2, Shown<Mum>());
         Assert.False(TargetMum.IsHide);
@@ -124,7 +125,7 @@ public class MatchTests
     {
         Start();
         WinMatches(2);
-        var wrongMum = System.Linq.Enumerable.First(Object.FindObjectsOfType<Mum>(), m => !m.IsHide && m != TargetMum);
+        var wrongMum = Object.FindObjectsOfType<Mum>().First(m => !m.IsHide && m != TargetMum);
         Filly.transform.position = wrongMum.transform.position;
         Run(0.1f);
         Assert.True(AnimatorIs(Filly, "Lose") || AnimatorIs(Filly, "Lose Inverse"));
@@ -189,17 +190,17 @@ public class MatchTests
     {
         Start();
         WinMatches(2);
-        var mums = System.Linq.Enumerable.Where(Object.FindObjectsOfType<Mum>(), m => !m.IsHide);
+        var mums = Object.FindObjectsOfType<Mum>().Where(m => !m.IsHide);
         Game.HideSceneObjects();
         Run(0.5f);
-        Assert.True(Filly.IsHide && System.Linq.Enumerable.All(mums, m => m.IsHide));
+        Assert.True(Filly.IsHide && mums.All(m => m.IsHide));
         Game.ShowSceneObjects();
         Run(0.5f);
-        Assert.True(!Filly.IsHide && System.Linq.Enumerable.All(mums, m => !m.IsHide && AnimatorIs(m, "Idle")));
+        Assert.True(!Filly.IsHide && mums.All(m => !m.IsHide && AnimatorIs(m, "Idle")));
         Game.HideSceneObjects();
         Run(0.5f);
         Game.ShowVictorySceneObjects();
         Run(0.5f);
-        Assert.True(!Filly.IsHide && System.Linq.Enumerable.All(mums, m => !m.IsHide && AnimatorIs(m, "Win")));
+        Assert.True(!Filly.IsHide && mums.All(m => !m.IsHide && AnimatorIs(m, "Win")));
     }
 }
