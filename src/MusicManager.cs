@@ -50,9 +50,8 @@ public class MusicManager : MonoBehaviour
 
     public void OnGameEnd()
     {
-        int wonCount = GameManager.WonMatchCount;
         // Victory music plays only at exactly 100 wins; any other count keeps the current music.
-        if (wonCount == 100)
+        if (GameManager.WonMatchCount == GameManager.GOAL_MATCH_NUMBER)
         {
             // The intro must not loop, so VictoryMusic can detect its end and switch to the loop
             // clip.

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -64,7 +63,7 @@ public class RatingMachine : MonoBehaviour
     {
         meshRenderer = GetComponent<MeshRenderer>();
         // The goal is fixed at 100 wins; each win adds 0.01 to the bar scale.
-        goalMatch = Convert.ToSingle(100);
+        goalMatch = GameManager.GOAL_MATCH_NUMBER;
     }
 
 
@@ -98,14 +97,14 @@ public class RatingMachine : MonoBehaviour
         // The bar fills to the won count: 42 wins gives 42/100 = 0.42, while exactly 100 wins gives
         // full height.
         Vector3 targetScale = Mathf.Approximately(tempMatchCount, goalMatch) ? Vector3.one :
-            new(1, Convert.ToSingle(GameManager.WonMatchCount) / goalMatch, 1);
+            new(1, GameManager.WonMatchCount / goalMatch, 1);
 
         showRatingEvent.Invoke();
         // SHOW_SPEED 0.2 means the count-up takes about 5 s whatever its length.
         yield return StartCoroutine(CountRating(UpdateShowLights, targetScale, SHOW_SPEED));
 
         // At 100 wins the end sound is left to PlayVictorySounds, so it is not started twice.
-        if (GameManager.WonMatchCount != 100)
+        if (GameManager.WonMatchCount != GameManager.GOAL_MATCH_NUMBER)
         {
             yield return StartCoroutine(ChangeMachineSound(ratingEndSound));
         }
@@ -300,7 +299,7 @@ public class RatingMachine : MonoBehaviour
     {
         // Random.Range with an int upper bound excludes it, so any index into starSounds can come
         // up.
-        int index = UnityEngine.Random.Range(0, starSounds.Count);
+        int index = Random.Range(0, starSounds.Count);
 
         lightsPlayer.clip = starSounds[index];
         lightsPlayer.Play();
