@@ -63,12 +63,11 @@ public class BonusesManager : MonoBehaviour
         foreach (var ui in bonusesUI) ui.Hide();
         IsAttraction = false;
         IsCoolness = false;
-        // The decrement and increment cancel out, so i stays 0. Each pass invokes the first action
-        // and removes it until the list is empty.
-        for (var i = 0; i < actions.Count; i--, i++)
+        // Each pass invokes the first action and removes it until the list is empty.
+        while (actions.Count > 0)
         {
-            actions[i].Invoke();
-            actions.RemoveAt(i);
+            actions[0].Invoke();
+            actions.RemoveAt(0);
         }
     }
 
