@@ -179,10 +179,10 @@ public class GameManager : MonoBehaviour
     private void WinMatch(Mum mum)
     {
         timer.SetPauseTicking(true);
-        var attraction = timer.AddWinTime();
+        var winTime = timer.AddWinTime();
         player.Win();
         mum.Win(player.transform);
-        mum.ShowInfo(attraction);
+        mum.ShowInfo(winTime);
         lightManager.LightOn();
         hintsManager.OnGameEnd();
 
@@ -325,7 +325,6 @@ public class GameManager : MonoBehaviour
         {
             targetMum.collisionEvent.RemoveListener(WinMatch);
             targetMum.collisionEvent.AddListener(Lose);
-            targetMum = newTargetMum;
         }
 
         newTargetMum.collisionEvent.RemoveListener(Lose);
