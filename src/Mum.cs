@@ -74,7 +74,7 @@ public class Mum : Mare
 
     public void ShowInfo(string time)
     {
-        info.Show($"MARE FOUND\n +{time}s", Color.white);
+        info.Show($"{WIN_INFO}\n +{time}s", Color.white);
     }
 
 
