@@ -27,8 +27,7 @@ public class CameraController : MonoBehaviour
         if (!rotDone || !posDone) return;
         if (!CameraOnPlayer) return;
 
-        var gameState = Global.State;
-        if (gameState is GameState.Match or GameState.Generating)
+        if (Global.State is GameState.Match or GameState.Generating)
         {
             if (Control.Rotate != 0)
             {

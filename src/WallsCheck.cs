@@ -32,12 +32,11 @@ public class WallsCheck : MonoBehaviour
     private void FixedUpdate()
     {
         if (!cameraController.CameraOnPlayer) return;
-        var hit = new RaycastHit();
         var distance = maxDistance;
         // Points from the filly toward the far camera spot in the filly's own space, so the check
         // follows the player's rotation.
         var dir = filly.TransformPoint(farPos) - filly.position;
-        if (Physics.Raycast(filly.position, dir, out hit, maxDistance, layer))
+        if (Physics.Raycast(filly.position, dir, out var hit, maxDistance, layer))
             distance = Vector3.Distance(filly.position, hit.point);
         transparentSprite.SetAlpha(distance);
         // The ratio distance / maxDistance stays within 0..1. For example, a hit at 2.23 gives
