@@ -190,7 +190,7 @@ public class MatchTests
     {
         Start();
         WinMatches(2);
-        var mums = Object.FindObjectsOfType<Mum>().Where(m => !m.IsHide);
+        var mums = Object.FindObjectsOfType<Mum>().Where(m => !m.IsHide).ToList();
         Game.HideSceneObjects();
         Run(0.5f);
         Assert.True(Filly.IsHide && mums.All(m => m.IsHide));
